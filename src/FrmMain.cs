@@ -102,9 +102,9 @@ namespace eShop.ItemDB.ExportTool
             bool flag = this.chkAll.Checked;
             for (int i = 0; i < this.dgvTables.Rows.Count; i++)
             {
-                // The strings "true"/"false" are read back below through EditedFormattedValue,
+                // The bool is read back below through EditedFormattedValue as "True"/"False",
                 // compared case-insensitively.
-                dgvTables.Rows[i].Cells[2].Value = (object)(flag ? "true" : "false");
+                dgvTables.Rows[i].Cells[2].Value = (object)flag;
             }
         }
         private void ShowDataSource(int index)
@@ -133,6 +133,7 @@ namespace eShop.ItemDB.ExportTool
             dgvTables.Columns["Selected"].HeaderText = "选择";
             dgvTables.Columns["NameE"].HeaderText = "英文名称";
             dgvTables.Columns["NameE"].Visible = false;
+            dgvTables.Columns["Selected"].ReadOnly = false;
         }
         /// <summary>
         /// Keys are table names in the store database and are passed to DBInfo. Values are the
@@ -484,6 +485,11 @@ namespace eShop.ItemDB.ExportTool
                 tb_txt_content = tb_txt.Text;
                 tb_txt.Text = tb_to_temp_content;
                 AutoGetApiUrl();
+                if (tb_txt.Text == "" || tb_txt.Text == tb_to_temp_content_def)
+                {
+                    tb_txt.Text = tb_to_temp_content_def;
+                    tb_txt.ForeColor = Color.Gray;
+                }
                 label3.Text = "系统后台连接地址：";
                 b_select.Text = "验证";
                 b_start.Text = "开始上传";
@@ -492,6 +498,7 @@ namespace eShop.ItemDB.ExportTool
             {
                 tb_to_temp_content = tb_txt.Text;
                 tb_txt.Text = tb_txt_content;
+                tb_txt.ForeColor = Color.Black;
                 label3.Text = "导出文本(txt)路径：";
                 b_select.Text = "选择";
                 b_start.Text = "开始导出";

@@ -17,6 +17,7 @@ namespace ExportTool.Tests
             {
                 // The dialogs are modal: the timer answers each one as a user would.
                 Action<Form> answer = null;
+                var seen = "";
                 Func<Form, string, Control> find = (dialog, text) => dialog.Controls.Cast<Control>().First(c => c.Text == text);
                 timer.Tick += (s, e) =>
                 {
@@ -25,7 +26,16 @@ namespace ExportTool.Tests
                     if (open != null && act != null)
                     {
                         answer = null;
-                        act(open);
+                        try
+                        {
+                            act(open);
+                        }
+                        catch (Exception ex)
+                        {
+                            // A failed answer closes the dialog, so the test fails instead of hanging.
+                            seen = ex.Message;
+                            open.Close();
+                        }
                     }
                 };
                 timer.Start();
@@ -35,7 +45,6 @@ namespace ExportTool.Tests
                 w.Get<Button>("choose").PerformClick();
                 Assert.Equal("请选择db文件", tb_db.Text);
 
-                var seen = "";
                 answer = d =>
                 {
                     seen = d.Text + find(d, "所有文件(*.db)").Text;

@@ -35,7 +35,7 @@ namespace ExportTool.Tests
 
         public string Message { get { return Get<Label>("lb_msg").Text; } }
 
-        /// <summary>Ticks the rows of these tables by clicking their 选择 boxes.</summary>
+        /// <summary>Ticks these tables through the grid's own editing of their 选择 boxes, as a click does.</summary>
         public void Tick(params string[] tables)
         {
             foreach (DataGridViewRow row in Grid.Rows)

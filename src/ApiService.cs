@@ -82,7 +82,12 @@ namespace eShop.ItemDB.ExportTool
             {
                 return (T)Convert.ChangeType(jsonData, typeof(T));
             }
-            jsonData = jsonData.Replace("\\", "");
+            // The body is JSON inside a JSON string: its escapes are undone as JSON does, so an
+            // escaped quote or backslash inside a value stays.
+            if (jsonData.Contains("\\"))
+            {
+                jsonData = JsonConvert.DeserializeObject<string>("\"" + jsonData + "\"");
+            }
             var resData = JsonConvert.DeserializeObject<T>(jsonData);
             return resData;
         }

@@ -21,7 +21,10 @@ namespace eShop.ItemDB.ExportTool
             cm.Connection = sh;
             SQLiteDataAdapter myAdapter = new SQLiteDataAdapter(cm);
             DataTable ld_mydt = new DataTable();
-            myAdapter.Fill(ld_mydt);
+            using (sh) using (cm) using (myAdapter)
+            {
+                myAdapter.Fill(ld_mydt);
+            }
             if (ld_mydt != null && ld_mydt.Rows.Count > 0)
             {
                 return ld_mydt.Rows[0][0].ToString();
@@ -37,7 +40,10 @@ namespace eShop.ItemDB.ExportTool
             cm.Connection = sh;
             SQLiteDataAdapter myAdapter = new SQLiteDataAdapter(cm);
             DataTable ld_mydt = new DataTable();
-            myAdapter.Fill(ld_mydt);
+            using (sh) using (cm) using (myAdapter)
+            {
+                myAdapter.Fill(ld_mydt);
+            }
             ld_mydt.TableName = tablename;
             DealUpper(ld_mydt);
             return ld_mydt;
@@ -68,7 +74,10 @@ namespace eShop.ItemDB.ExportTool
                 cm.Connection = sh;
                 SQLiteDataAdapter myAdapter = new SQLiteDataAdapter(cm);
                 DataTable ld_mydt = new DataTable();
-                myAdapter.Fill(ld_mydt);
+                using (sh) using (cm) using (myAdapter)
+                {
+                    myAdapter.Fill(ld_mydt);
+                }
                 ld_mydt.TableName = tablename;
                 DealUpper(ld_mydt);
                 string er = DataTableToTxt(ld_mydt, pathtxt);

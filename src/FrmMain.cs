@@ -24,7 +24,7 @@ namespace eShop.ItemDB.ExportTool
             // The window title gets the file version of this executable appended in brackets.
             var sfile = Application.StartupPath + "\\eShop.ItemDB.ExportTool.exe";
             FileInfo fif = new FileInfo(sfile);
-            if (fif != null)
+            if (fif.Exists)
             {
                 FileVersionInfo myFileVersion = FileVersionInfo.GetVersionInfo(sfile);
                 if (myFileVersion != null)
@@ -197,6 +197,7 @@ namespace eShop.ItemDB.ExportTool
 
                 //开始导出（单线程）
                 DBInfo db = new DBInfo();
+                bool failed = false;
                 for (int i = 0; i < this.dgvTables.Rows.Count; i++)
                 {
                     // EditedFormattedValue also counts a checkbox whose edit has not been
@@ -207,7 +208,12 @@ namespace eShop.ItemDB.ExportTool
                         // Tables are exported one after another on the UI thread, so the window
                         // does not respond until the loop ends.
                         var msg = db.dbExport(tableName, tb_db.Text, tb_txt.Text);
-                        SetMessage(msg);
+                        // The first failure stays shown; a later table's success does not hide it.
+                        if (!failed)
+                        {
+                            SetMessage(msg);
+                        }
+                        failed = failed || msg != "导出成功";
                     }
                 }
 
@@ -231,7 +237,16 @@ namespace eShop.ItemDB.ExportTool
                     if (_up == null)
                     {
                         // The upload runs on a thread-pool task. Progress text goes through
-                        // SetMessage, which hands it back to the UI thread.
+                        // SetMessage, which hands it back to the UI thread. The task reads no
+                        // control: the store file, the grid's cells and the connection are taken
+                        // here, so later edits, ticks or checks do not change this upload.
+                        var dbFile = tb_db.Text;
+                        var cells = new List<string[]>();
+                        foreach (DataGridViewRow row in dgvTables.Rows)
+                        {
+                            cells.Add(new[] { row.Cells["Selected"].EditedFormattedValue.ToString(), row.Cells["Name"].EditedFormattedValue.ToString(), row.Cells["NameE"].EditedFormattedValue.ToString() });
+                        }
+                        var api = apiService;
                         _up = () =>
                         {
                             var err = new List<string>();
@@ -241,22 +256,22 @@ namespace eShop.ItemDB.ExportTool
                             {
                                 // The branch number is read from the store file once and sent with
                                 // every batch of every table.
-                                var branchNo = db.dbBranchNo(tb_db.Text);
-                                for (int i = 0; i < this.dgvTables.Rows.Count; i++)
+                                var branchNo = db.dbBranchNo(dbFile);
+                                for (int i = 0; i < cells.Count; i++)
                                 {
-                                    if (dgvTables.Rows[i].Cells["Selected"].EditedFormattedValue.ToString().Trim().ToLower().Equals("true"))
+                                    if (cells[i][0].Trim().ToLower().Equals("true"))
                                     {
-                                        string tableName = dgvTables.Rows[i].Cells["Name"].EditedFormattedValue.ToString().Trim();
+                                        string tableName = cells[i][1].Trim();
                                         SetMessage(tableName + " 开始上传...");
-                                        string NameE = dgvTables.Rows[i].Cells["NameE"].EditedFormattedValue.ToString().Trim();
+                                        string NameE = cells[i][2].Trim();
                                         var post = new
                                         {
                                             Procedure = "get_table_scheme",
                                             ResponseType = ResponseType.dt,
                                             Table = NameE + "_temp1"
                                         };
-                                        var dt0 = apiService.Result<DataTable>(post);
-                                        var dt = db.dbDataTable(NameE, tb_db.Text);
+                                        var dt0 = api.Result<DataTable>(post);
+                                        var dt = db.dbDataTable(NameE, dbFile);
                                         if (dt != null && dt.Rows.Count > 0)
                                         {
                                             int _cnt = 5000;//单次处理行数
@@ -278,7 +293,7 @@ namespace eShop.ItemDB.ExportTool
                                                     Rows = r,
                                                     Data = dt0
                                                 };
-                                                var result = apiService.Result<string>(post2);
+                                                var result = api.Result<string>(post2);
                                                 // Only the reply "1" counts as accepted. A table
                                                 // goes into success only when its last batch is
                                                 // accepted. Any rejected batch puts it in err, so
@@ -332,7 +347,9 @@ namespace eShop.ItemDB.ExportTool
                             }
                         };
                     }
-                    Task.Run(_up);
+                    // One upload at a time: 开始上传 stays off until this one ends.
+                    b_start.Enabled = false;
+                    Task.Run(_up).ContinueWith(t => BeginInvoke(new Action(() => b_start.Enabled = true)));
                 }
                 else
                 {
@@ -372,12 +389,16 @@ namespace eShop.ItemDB.ExportTool
                 // in tb_txt.
                 apiService = new ApiService(tb_txt.Text, WriteLog);
                 bool result = apiService.Post<bool>("TestConnection", "POS");
+                if (!result)
+                {
+                    msg = "验证失败！";
+                }
                 return result;
             }
             catch (Exception ex)
             { 
-                // Failure details come only from exceptions. If the server answers false, msg
-                // stays empty.
+                // An exception's message is the failure detail; a server answering false gets
+                // 验证失败！ above.
                 msg = ex.Message;
                 WriteLog(ex.StackTrace);
             }
@@ -467,7 +488,7 @@ namespace eShop.ItemDB.ExportTool
                     xDoc.Load(Application.StartupPath + "\\Application.xml");
                     XmlNamespaceManager xNameSpace = new XmlNamespaceManager(xDoc.NameTable);
                     XmlNode serverUrl = xDoc.SelectSingleNode("applicationConfig/ServerUrl", xNameSpace);
-                    tb_txt.Text = serverUrl.InnerText;
+                    tb_txt.Text = serverUrl?.InnerText;
                 }
             }
         }

@@ -66,10 +66,10 @@ namespace ExportTool.Tests
                     File.ReadAllText(Path.Combine(folder, "t_bd_item_info.txt"), Encoding.Default));
                 Assert.Equal("item_clsno\titem_clsname\r\n01\t水果\r\n", File.ReadAllText(Path.Combine(folder, "t_bd_item_cls.txt"), Encoding.Default));
 
-                // A ticked table that the file lacks: DBInfo's error message.
-                w.Tick("t_rm_vip_info");
+                // A ticked table that the file lacks: DBInfo's error message, though the tables after it succeed.
+                w.Tick("t_bd_item_brand");
                 w.Get<Button>("b_start").PerformClick();
-                Assert.Contains("no such table: t_rm_vip_info", w.Message);
+                Assert.Contains("no such table: t_bd_item_brand", w.Message);
             }
         }
     }

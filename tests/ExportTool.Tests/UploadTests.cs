@@ -110,7 +110,13 @@ namespace ExportTool.Tests
             {
                 w.Tick("t_bd_item_info", "t_pc_branch_price");
                 w.Get<Button>("b_start").PerformClick();
-                w.Until(() => w.Message == "上传成功！");
+                // While it runs: the last table (商品价格) unticked, and another address verified.
+                // The upload keeps what it started with, and 开始上传 stays off until it ends.
+                w.Grid.Rows.Cast<DataGridViewRow>().Last().Cells["Selected"].Value = false;
+                w.Get<TextBox>("tb_txt").Text = "http://127.0.0.1:9/";
+                w.Call("CheckApi", new object[] { "" });
+                Assert.False(w.Get<Button>("b_start").Enabled);
+                w.Until(() => w.Get<Button>("b_start").Enabled);
                 Assert.Equal("上传成功！", w.Message);
                 var items = backOffice.Query("select item_no, item_name, price, source_branchno from t_bd_item_info_temp1 order by item_no");
                 Assert.Equal(new[] { "AB01|苹果|3.5|0007", "CD02|梨|2|0007" },
@@ -118,6 +124,7 @@ namespace ExportTool.Tests
                 Assert.Equal("AB01", backOffice.Query("select item_no from t_pc_branch_price_temp1").Rows[0][0]);
 
                 // A ticked table that the item.db lacks ends in its error message.
+                w.Get<TextBox>("tb_txt").Text = backOffice.Url;
                 w.Tick("t_rm_vip_info");
                 w.Get<Button>("b_start").PerformClick();
                 w.Until(() => w.Message.Contains("no such table"));

@@ -13,9 +13,8 @@ namespace eShop.ItemDB.ExportTool
     {
         internal string GetEncryptKey()
         {
-            string yesterday;
-            yesterday = DateTime.Today.ToString("yyyy_MM_dd");
-            if ((string.IsNullOrEmpty(strKey)) || (!strKey.EndsWith(yesterday)))
+            string today = DateTime.Today.ToString("yyyy_MM_dd");
+            if ((string.IsNullOrEmpty(strKey)) || (!strKey.EndsWith(today)))
             {
                 strKey = string.Format("placeholder_key_00000_{0}", DateTime.Today.ToString("yyyy_MM_dd"));
             }

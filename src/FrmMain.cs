@@ -414,10 +414,10 @@ namespace eShop.ItemDB.ExportTool
             {
                 // There is one log file per day under the transferLog folder next to the
                 // executable. Lines are appended in UTF-8.
-                using (StreamWriter dtTime = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "transferLog\\\\trans" + DateTime.Now.ToString("yyyyMMdd") + ".txt", true, System.Text.Encoding.UTF8))
+                using (StreamWriter writer = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "transferLog\\\\trans" + DateTime.Now.ToString("yyyyMMdd") + ".txt", true, System.Text.Encoding.UTF8))
                 {
-                    dtTime.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\t" + message);
-                    dtTime.Close();
+                    writer.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\t" + message);
+                    writer.Close();
                 }
             }
             catch

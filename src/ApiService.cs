@@ -27,7 +27,7 @@ namespace eShop.ItemDB.ExportTool
                 func = func,
                 ret_type = retType
             };
-            return Result<T>((object)sparam);
+            return Result<T>(sparam);
         }
         public T Result<T>(object data)
         {

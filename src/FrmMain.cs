@@ -99,12 +99,12 @@ namespace eShop.ItemDB.ExportTool
         }
         private void chkAll_CheckedChanged(object sender, EventArgs e)
         {
-            bool flag = this.chkAll.Checked;
+            bool selectAll = this.chkAll.Checked;
             for (int i = 0; i < this.dgvTables.Rows.Count; i++)
             {
                 // The bool is read back below through EditedFormattedValue as "True"/"False",
                 // compared case-insensitively.
-                dgvTables.Rows[i].Cells[2].Value = (object)flag;
+                dgvTables.Rows[i].Cells[2].Value = selectAll;
             }
         }
         private void ShowDataSource(int index)

@@ -50,7 +50,7 @@ namespace ExportTool.Tests
             }
         }
 
-        /// <summary>Calls one of FrmMain's private methods, for the jobs that end in a MessageBox.</summary>
+        /// <summary>Calls one of FrmMain's private methods, for the actions that end in a MessageBox.</summary>
         public object Call(string method, params object[] args)
         {
             var result = typeof(FrmMain).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, args);
